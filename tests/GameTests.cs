@@ -38,6 +38,16 @@ public class GameTests
         Application.RunFrame(Frame);
     }
 
+    /// <summary>The loss message stays 3 s, then the scene is loaded again with the help text.</summary>
+    private static void StartsOverAfter3Seconds(GameController first)
+    {
+        Run(2.7f);
+        Assert.Same(first, Controller);
+        Run(0.4f);
+        Assert.NotSame(first, Controller);
+        Assert.Equal(Constants.help, Lines);
+    }
+
     [Fact]
     public void StartShowsHelpAndThreeChannels()
     {
@@ -126,11 +136,7 @@ public class GameTests
         Assert.Equal(warning, Lines.Last());
         Run(10f);
         Assert.Equal("<color=red>WE FOUND YOU; GOODBYE :D</color>", Lines.Last());
-        Run(2.7f);
-        Assert.Same(first, Controller);
-        Run(0.4f);
-        Assert.NotSame(first, Controller);
-        Assert.Equal(Constants.help, Lines);
+        StartsOverAfter3Seconds(first);
     }
 
     [Fact]
@@ -143,11 +149,7 @@ public class GameTests
         Type("shutdown");
         Assert.Equal("<color=red>Message not shown in all channels; SHUTTING DOWN SELF</color>", Lines.Last());
         GameController first = Controller;
-        Run(2.7f);
-        Assert.Same(first, Controller);
-        Run(0.4f);
-        Assert.NotSame(first, Controller);
-        Assert.Equal(Constants.help, Lines);
+        StartsOverAfter3Seconds(first);
 
         foreach (TVController tv in Tvs) Type("intercept " + tv.TvId);
         Run(5.2f);
