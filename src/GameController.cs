@@ -55,11 +55,11 @@ public class GameController : MonoBehaviour
         string command = separatedInputWords [0];
 
         TVController tv = null;
-        // A second word is treated as a channel id for every command, so an unmatched id aborts
-        // even help or quit.
+        // A second word is treated as a channel id for every command but help, so an unmatched id
+        // aborts even quit or shutdown.
         if (separatedInputWords.Length > 1) 
         {
-            if(!command.Equals(Constants.CMD_HELP)||!command.Equals(Constants.CMD_HELP))
+            if(!command.Equals(Constants.CMD_HELP))
             {
                 string inputtedTvId = separatedInputWords [1];
                 foreach(TVController t in this.tvs)
