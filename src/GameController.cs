@@ -176,12 +176,12 @@ public class GameController : MonoBehaviour
     private void Shutdown()
     {
         // Starts true, so with no channels in the list shutdown wins.
-        bool isTvsIntercepted = true;
+        bool allMessagesShown = true;
         foreach(TVController tv in tvs)
         {
-            isTvsIntercepted = isTvsIntercepted && tv.MessageShown;
+            allMessagesShown = allMessagesShown && tv.MessageShown;
         }
-        if (isTvsIntercepted)
+        if (allMessagesShown)
         {
             WinGame();
         }
